@@ -22,7 +22,7 @@ public class Controller : MonoBehaviour
 	public AudioListener listener;
 	
 	// Targets of missions 1 to 8.
-	int[] missionCounts = {10, 15, 20, 25, 30, 35, 40, 50};
+	int[] missionCounts = {5, 8, 10, 12, 15, 18, 20, 25};
 	
 	static Controller sharedInstance;
 	

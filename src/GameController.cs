@@ -398,17 +398,16 @@ public class GameController : MonoBehaviour
 				oldLevel = level;
 			}
 			
-			// The 100-point windows let each achievement fire for a score that lands just past the
-			// threshold; a single large award that skips over a window never fires it.
-			if(score >= 5000 && score <= 5100)
+			// Each achievement fires once, for the award that takes the score past its threshold.
+			if(score >= 5000 && score - val < 5000)
 			{
 				KTGameCenter.SharedCenter().SubmitAchievement(100, "grp.com.rhino.simulator.score5000", true);
 			}
-			else if(score >= 2000 && score <= 2100)
+			if(score >= 2000 && score - val < 2000)
 			{
 				KTGameCenter.SharedCenter().SubmitAchievement(100, "grp.com.rhino.simulator.score2000", true);
 			}
-			else if(score >= 1000 && score <= 1100)
+			if(score >= 1000 && score - val < 1000)
 			{
 				KTGameCenter.SharedCenter().SubmitAchievement(100, "grp.com.rhino.simulator.score1000", true);
 			}
@@ -872,11 +871,9 @@ public class GameController : MonoBehaviour
 				
 				Controller.SharedController().CheckForChartboostVideo();
 			}
-			
-			// Score is only submitted here when AdManager exists; without it a completed mission
-			// never calls CalculateAndSubmitScore.
-			CalculateAndSubmitScore();
 		}
+		
+		CalculateAndSubmitScore();
 	}
 	
 	void On_JoystickMoveStart(MovingJoystick move)
@@ -925,8 +922,8 @@ public class GameController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Stopping the named coroutines only affects ones started by name; these are started by
-	/// IEnumerator, so earlier timers keep running and may hide the reused effect early.
+	/// RemoveExplosion is started by name so that a new call stops the earlier timer; each
+	/// explosive keeps its own removal timer.
 	/// </summary>
 	public void PlayExplosion(GameObject obj)
 	{
@@ -937,7 +934,7 @@ public class GameController : MonoBehaviour
 		explosionEffect.transform.position = obj.transform.position;
 		explosionEffect.SetActive(true);
 		
-		StartCoroutine(RemoveExplosion(3f));
+		StartCoroutine("RemoveExplosion", 3f);
 		StartCoroutine(RemoveExplosive(obj, 1f));
 	}
 	
@@ -957,6 +954,10 @@ public class GameController : MonoBehaviour
 	
 	void PlaceBomb()
 	{
+		if(canPlaceBomb && maxBombCount > 0)
+		{
+			InitalizeBomb();
+		}
 	}
 	
 	/// <summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class HumanScript : MonoBehaviour
 {
-	public float explosionForce = 500f;
+	public float explosionForce = 250f;
 	
 	/// <summary>
 	/// Releases the body and pushes it away from the explosion.

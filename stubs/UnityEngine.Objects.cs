@@ -308,12 +308,14 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public float mass = 1;
+		public float drag;
 		public RigidbodyConstraints constraints;
 
 		public void AddForce(Vector3 force) { velocity += force * (Time.deltaTime / mass); }
 
 		internal void Move(float dt)
 		{
+			velocity *= Math.Max(0, 1 - drag * dt);
 			Vector3 step = velocity * dt;
 			if((constraints & RigidbodyConstraints.FreezePositionX) != 0) step.x = 0;
 			if((constraints & RigidbodyConstraints.FreezePositionY) != 0) step.y = 0;

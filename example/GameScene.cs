@@ -53,7 +53,7 @@ public static class GameScene
 
 		Light light = Add<Light>("Directional light", null);
 		Add<Light>("Directional lightPlayer", null);
-		Add<AudioSource>("AdManager", null).gameObject.AddComponent<AdManager>();
+		Add<AdManager>("AdManager", null);
 
 		PlayerController player = Body<PlayerController>("Player", 0, 0, 0, false);
 		player.gameObject.AddComponent<AudioSource>();

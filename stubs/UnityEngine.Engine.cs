@@ -81,11 +81,18 @@ namespace UnityEngine
 
 		static void Each(string message, Func<MonoBehaviour, bool> when = null)
 		{
-			MonoBehaviour[] running = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
-			foreach(MonoBehaviour b in running)
+			foreach(MonoBehaviour b in Active<MonoBehaviour>())
 			{
 				if(b && b.enabled && b.gameObject.activeInHierarchy && (when == null || when(b))) Call(b, message);
 			}
+		}
+
+		/// <summary>
+		/// The components of a type on the objects that are active in the hierarchy.
+		/// </summary>
+		internal static T[] Active<T>() where T : Component
+		{
+			return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 		}
 
 		/// <summary>

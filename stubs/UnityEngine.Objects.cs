@@ -352,7 +352,7 @@ namespace UnityEngine
 
 		static Collider[] Colliders()
 		{
-			return Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Collider>()).Where(c => c.enabled).ToArray();
+			return Engine.Active<Collider>().Where(c => c.enabled).ToArray();
 		}
 
 		/// <summary>
@@ -383,7 +383,7 @@ namespace UnityEngine
 		/// </summary>
 		internal static void Step(float dt)
 		{
-			foreach(Rigidbody body in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody>()).ToArray())
+			foreach(Rigidbody body in Engine.Active<Rigidbody>())
 			{
 				body.Move(dt);
 			}

@@ -70,7 +70,7 @@ public class GoatBombScript : MonoBehaviour
 			_eff.SetActive(true);
 			
 			StartCoroutine(RemoveObject(1.5f));
-			StartCoroutine(EndExplosion(2.5f, _eff));
+			GameController.SharedController().StartCoroutine(EndExplosion(2.5f, _eff));
 			
 			StartCoroutine(StartExplosion());
 		}
@@ -88,7 +88,7 @@ public class GoatBombScript : MonoBehaviour
 		_eff.SetActive(true);
 		
 		StartCoroutine(RemoveObject(1.5f));
-		StartCoroutine(EndExplosion(2.5f, _eff));
+		GameController.SharedController().StartCoroutine(EndExplosion(2.5f, _eff));
 		
 		StartCoroutine(StartExplosion());
 	}
@@ -142,6 +142,7 @@ public class GoatBombScript : MonoBehaviour
 		Destroy(gameObject);
 	}
 	
+	// Run on the GameController, as the bomb is destroyed before the effect is.
 	IEnumerator EndExplosion(float delay, GameObject eff)
 	{
 		yield return new WaitForSeconds(delay);

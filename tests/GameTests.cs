@@ -153,7 +153,10 @@ public class GameTests
 		Assert.True(bomb);
 		Wait(0.5f);
 		Assert.False(bomb);
+		Assert.True(GameObject.Find("BombEffect"));
 		Assert.Equal(1, Count("Sound: Explosion"));
+		Wait(1);
+		Assert.False(GameObject.Find("BombEffect"));
 	}
 
 	[Theory]
@@ -216,6 +219,7 @@ public class GameTests
 	{
 		GameController game = Start(1, 1, false);
 		UnityEngine.Object.Destroy(GameObject.Find("AdManager"));
+		Wait(GameScene.FrameTime);
 		game.missionStartWindow.SendMessage("OnClick");
 		Player.Hit(GameObject.Find("Person"), true);
 		Assert.Equal("1/5", game.bombsLabel.text);

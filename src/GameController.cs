@@ -434,7 +434,7 @@ public class GameController : MonoBehaviour
 		msgLabel.gameObject.SetActive(false);
 		msgLabel.gameObject.SetActive(true);
 		
-		StartCoroutine(HideLoadingLabel());
+		StartCoroutine(HideTimeMessage());
 		
 		SoundManager.SharedController().PlayTimeIncrementSound();
 	}
@@ -454,7 +454,7 @@ public class GameController : MonoBehaviour
 		msgLabel.gameObject.SetActive(false);
 		msgLabel.gameObject.SetActive(true);
 		
-		StartCoroutine(HideLoadingLabel());
+		StartCoroutine(HideTimeMessage());
 		
 		SoundManager.SharedController().PlayTimeIncrementSound();
 	}
@@ -550,7 +550,7 @@ public class GameController : MonoBehaviour
 		}
 	}
 	
-	IEnumerator HideLoadingLabel()
+	IEnumerator HideTimeMessage()
 	{
 		yield return new WaitForSeconds(1);
 		

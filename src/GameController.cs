@@ -559,9 +559,7 @@ public class GameController : MonoBehaviour
 	
 	IEnumerator RemoveLoadingLabel()
 	{
-		float waitTime = 7f;
-		
-		yield return new WaitForSeconds(waitTime);
+		yield return new WaitForSeconds(7f);
 		
 		if(loadingLabel.gameObject.activeSelf)
 		{
@@ -599,9 +597,7 @@ public class GameController : MonoBehaviour
 		{
 			// Bar fraction of the full mission time; IncreaseTime can push time above the mission
 			// time and the value past 1.
-			float timeVal = time/Controller.SharedController().GetMissionTime();
-			
-			timeBar.value = timeVal;
+			timeBar.value = time/Controller.SharedController().GetMissionTime();
 			
 			// The flag keeps this to one play even though (int)time stays 30 for a whole second of
 			// frames.

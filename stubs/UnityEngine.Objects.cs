@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine), which cannot be had here: scene objects and their
 // components, with only the members that this project's scripts call. Written from those calls;
-// plain, not the engine's own code. Engine.cs runs them.
+// plain, not the engine's own code. UnityEngine.Engine.cs runs them.
 using System;
 using System.Collections;
 using System.Collections.Generic;

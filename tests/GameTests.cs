@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs, each started as a player or the scene starts it, on the example's scene.
+/// What the game does, each started as a player or the scene starts it, on the example's scene.
 /// </summary>
 public class GameTests
 {
